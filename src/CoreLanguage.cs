@@ -24,6 +24,12 @@ public class CoreLanguage : MonoBehaviour
 
     public GameObject blockView;
 
+    void Awake()
+    {
+        label = FindObjectsOfType<UILabel>();
+        LoadingBar.BlockGameObject = blockView;
+    }
+
     /// <summary>
     /// Returns an empty string when no language has been stored.
     /// </summary>

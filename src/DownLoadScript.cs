@@ -1,6 +1,5 @@
 using UnityEngine;
 using RalveTor.CCTools;
-using ExtendScript;
 using RalveTor.CCDataHandling;
 
 public class DownLoadScript : MonoBehaviour

@@ -16,7 +16,7 @@ public class DynamicLoadMarker: MonoBehaviour
     public SetUpImageTarget setUpImageTarget;
     private string markerDataSet;
     private string VUmarkerDataSet;
-    public GameLoadingBar gameLoadingBar;
+    public LoadingBar gameLoadingBar;
 
     private VuforiaARController vuforia;
 
@@ -28,6 +28,8 @@ public class DynamicLoadMarker: MonoBehaviour
 
     public void Start()
     {
+        vuforia = VuforiaARController.Instance;
+        vuforia.RegisterVuforiaStartedCallback(LoadDataSet);
         LoadObjectData();
     }
 

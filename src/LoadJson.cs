@@ -439,7 +439,7 @@ public class LoadJson : MonoBehaviour
     {
         foreach (LanguageJsonData languageJsonData in LocalLanguageJsonDataReference)
         {
-            string localPathForTempPNG = Application.persistentDataPath + "/Pictures" + "/" + languageJsonData.languageName + ".assetbundleTemp";
+            string localPathForTempPNG = Application.persistentDataPath + "/Pictures" + "/" + languageJsonData.languageName + ".pngTemp";
 
             if (File.Exists(localPathForTempPNG) == true)
             {
@@ -740,7 +740,7 @@ public class LoadJson : MonoBehaviour
         else
         {
             //Download Marker Json
-            toyCoreDownLoadScript.DownloadMarkerAndObjectJson();
+            toyCoreDownLoadScript.DownloadObjectAndMarkerJson(MarkerAndObjectListUnicorn);
         }
 
 
@@ -1219,9 +1219,8 @@ public class LoadJson : MonoBehaviour
 
             bool isNewFileExist = File.Exists(newData);
 
-            // Pictures are swapped from ".pngTemp". The cleanup in
-            // CompleteAllDownloadReplaceLanguagePNG looks for ".assetbundleTemp" instead, so it
-            // does not remove these files.
+            // Pictures are swapped from ".pngTemp", the name CompleteAllDownloadReplaceLanguagePNG
+            // also removes.
             if (isOldFileExist && isNewFileExist)
             {
                 File.Copy(newData, oldFilePath, true);

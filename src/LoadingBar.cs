@@ -75,6 +75,8 @@ public class LoadingBar : MonoBehaviour
 
         // The total travel of the bar, e.g. 1068 - (-1300) = 2368.
         gap = sizePanel - startPanel;
+
+        RalveTor.CCDataHandling.CCLoadDataManager.downloadFunction = wwwProgress;
     }
 
     public void getAspect()

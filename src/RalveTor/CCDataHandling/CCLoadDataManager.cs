@@ -354,13 +354,16 @@ public class CCLoadDataManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// This returns true as soon as any part is higher, without stopping at a lower one first:
-	/// "1.5" against an existing "2.0" counts as newer because 5 &gt; 0.
+	/// Compares part by part and stops at the first part that differs: "1.5" against an existing
+	/// "2.0" is not newer, "2.1" is.
 	/// </summary>
 	private static bool GenericVersionChecker(int loopCount, string[] compareNewerVersions, string[] compareOlderVersions){
 		for (int j = 0; j < loopCount; j++) {
 			if(Convert.ToInt32 (compareNewerVersions[j]) > Convert.ToInt32 (compareOlderVersions[j])) {
 				return true;
+			}
+			if(Convert.ToInt32 (compareNewerVersions[j]) < Convert.ToInt32 (compareOlderVersions[j])) {
+				return false;
 			}
 		}
 		return false;

@@ -3,13 +3,12 @@ using RalveTor.CCInterfaces;
 
 namespace RalveTor.CCObjects {
 	/// <summary>
-	/// The AudioSource is added in the constructor, and Unity does not expect gameObject to be used
-	/// there.
+	/// The AudioSource is added in Awake, once the component has its gameObject.
 	/// </summary>
 	public class CCAudioSource: MonoBehaviour, CCIActionsEventHandler {
 		private AudioSource audioSource;
 
-		public CCAudioSource() {
+		void Awake() {
 			audioSource = gameObject.AddComponent<AudioSource>();
 		}
 
