@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using RalveTor.CCDataHandling;
 using RalveTor.CCObjects;
 using UnityEngine;
 using Vuforia;
@@ -21,15 +20,7 @@ public static class Program
         Console.WriteLine("server " + server + ", data folder " + Application.persistentDataPath);
 
         LoadingScene loading = new LoadingScene(server);
-        Host.RunFrames(1);
-        List<string> fetched = new List<string>();
-        CCLoadDataManager.ProgressFunction bar = CCLoadDataManager.downloadFunction;
-        CCLoadDataManager.downloadFunction = (progress, url) =>
-        {
-            if (progress == 1) fetched.Add(url.Substring(server.Length + 1));
-            bar(progress, url);
-        };
-        Host.RunFrames(3000, () => GlobalStaticVariable.finishDownload && GlobalStaticVariable.isCmsDownload && loading.noticeBoard.mainTexture != null);
+        List<string> fetched = loading.Run();
         if (Application.quitCalled)
         {
             Console.WriteLine("no network and no content: the game quit");

@@ -2,6 +2,7 @@
 // wired as the scenes wire them. Each root is built switched off and then switched on, so that every
 // Awake sees its fields set, as in a loaded scene.
 using System.Collections.Generic;
+using RalveTor.CCDataHandling;
 using RalveTor.CCObjects;
 using UnityEngine;
 using Vuforia;
@@ -19,10 +20,12 @@ public class LoadingScene
     public UILabel title, notice, percentage;
     public UITexture noticeBoard;
     public GameObject networkWarning, blockView, languagePanel, closeButton;
+    string server;
 
     // server: the content server's base address; the notice text is at server/Notice/<language>.
     public LoadingScene(string server)
     {
+        this.server = server;
         root.SetActive(false);
         GameObject manager = Scenes.Make("Manager", root);
         toyCore = manager.AddComponent<ToyCoreDownLoadScript>();
@@ -70,6 +73,22 @@ public class LoadingScene
         buttomFlow.loadingBar = loadingBar;
         buttomFlow.loadJson = loadJson;
         root.SetActive(true);
+    }
+
+    // Runs frames until the app-start download and the notice are in, or the game quits; gives the files
+    // fetched, as their paths on the server.
+    public List<string> Run()
+    {
+        Host.RunFrames(1);
+        List<string> fetched = new List<string>();
+        CCLoadDataManager.ProgressFunction bar = CCLoadDataManager.downloadFunction;
+        CCLoadDataManager.downloadFunction = (progress, url) =>
+        {
+            if (progress == 1) fetched.Add(url.Substring(server.Length + 1));
+            bar(progress, url);
+        };
+        Host.RunFrames(3000, () => GlobalStaticVariable.finishDownload && GlobalStaticVariable.isCmsDownload && noticeBoard.mainTexture != null);
+        return fetched;
     }
 }
 

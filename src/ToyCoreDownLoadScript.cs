@@ -113,9 +113,10 @@ public class ToyCoreDownLoadScript : MonoBehaviour
             yield break;
         }
 
+        //the lists' .cksum files were written as they were fetched
         string jsonFolder = Path.Combine(Application.persistentDataPath, "Jsons");
-        SaveJson(jsonFolder, LoadJson.languageListTemp, LoadJson.languageList);
-        SaveJson(jsonFolder, LoadJson.MarkerAndObjectListUnicornTemp, LoadJson.MarkerAndObjectListUnicorn);
+        File.Copy(Path.Combine(jsonFolder, LoadJson.languageListTemp), Path.Combine(jsonFolder, LoadJson.languageList), true);
+        File.Copy(Path.Combine(jsonFolder, LoadJson.MarkerAndObjectListUnicornTemp), Path.Combine(jsonFolder, LoadJson.MarkerAndObjectListUnicorn), true);
         loadJson.CompleteAllDownloadReplaceJson();
 
         loadJson.CheckForReplacement();
@@ -123,13 +124,6 @@ public class ToyCoreDownLoadScript : MonoBehaviour
 
         isDownloadStart = false;
         GlobalStaticVariable.finishDownload = true;
-    }
-
-    void SaveJson(string folder, string tempName, string fileName)
-    {
-        byte[] bytes = File.ReadAllBytes(Path.Combine(folder, tempName));
-        CCWriteDataManager.WriteToPath(folder, fileName, bytes);
-        CCWriteDataManager.WriteToPath(folder, fileName + ".cksum", Checksum(bytes));
     }
 
     /// <summary>
@@ -205,10 +199,7 @@ public class ToyCoreDownLoadScript : MonoBehaviour
 
     static string Checksum(byte[] bytes)
     {
-        using (MD5 md5 = MD5.Create())
-        {
-            return BitConverter.ToString(md5.ComputeHash(bytes)).Replace("-", "").ToLowerInvariant();
-        }
+        return Convert.ToHexString(MD5.HashData(bytes)).ToLowerInvariant();
     }
 
     /// <summary>

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using RalveTor.CCDataHandling;
 using UnityEngine;
 using Xunit;
 
@@ -49,16 +48,7 @@ public abstract class GameTest
     protected List<string> StartLoading(string server)
     {
         loading = new LoadingScene(server);
-        Host.RunFrames(1);
-        List<string> fetched = new List<string>();
-        CCLoadDataManager.ProgressFunction bar = CCLoadDataManager.downloadFunction;
-        CCLoadDataManager.downloadFunction = (progress, url) =>
-        {
-            if (progress == 1) fetched.Add(url.Substring(server.Length + 1));
-            bar(progress, url);
-        };
-        Host.RunFrames(2000, () => GlobalStaticVariable.finishDownload && GlobalStaticVariable.isCmsDownload && loading.noticeBoard.mainTexture != null);
-        return fetched;
+        return loading.Run();
     }
 
     // A copy of the content server that a test may change.
