@@ -26,12 +26,15 @@ public static class Program
             Console.WriteLine("no network and no content: the game quit");
             return;
         }
-        Console.WriteLine("lists fetched: " + string.Join(", ", fetched.Where(f => f.StartsWith("Jsons/"))));
+        List<string> lists = fetched.Where(f => f.StartsWith("Jsons/")).ToList();
+        Console.WriteLine("lists fetched: " + (lists.Count == 0 ? "nothing" : string.Join(", ", lists)));
         List<string> content = fetched.Where(f => !f.StartsWith("Jsons/")).ToList();
         Console.WriteLine("content fetched: " + (content.Count == 0 ? "nothing, all up to date" : string.Join(", ", content)));
-        Console.WriteLine("loading bar at x " + loading.loadingBar.panel.x + " (empty -1300, full 1068), download finished: " + GlobalStaticVariable.finishDownload);
+        Console.WriteLine("loading bar at x " + loading.loadingBar.panel.x + " (empty -1300, full 1068), download finished: " + GlobalStaticVariable.finishDownload
+            + ", loading page " + (loading.loadingBar.gameObject.activeSelf ? "open" : "closed"));
         Console.WriteLine("language " + CoreLanguage.LanguagePref + "; labels: " + Label(loading.title) + ", " + Label(loading.notice));
-        Console.WriteLine("notice board: " + loading.noticeBoard.mainTexture.width + "x" + loading.noticeBoard.mainTexture.height + " image");
+        Texture image = loading.noticeBoard.mainTexture;
+        Console.WriteLine("notice board: " + (image == null ? "no image, the server is not reached" : image.width + "x" + image.height + " image"));
         UnityEngine.Object.DestroyImmediate(loading.root);
 
         ARScene ar = new ARScene();

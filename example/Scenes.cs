@@ -1,7 +1,10 @@
 // Unity's part: builds the objects that the game's loading scene and AR scene would hold, with their fields
 // wired as the scenes wire them. Each root is built switched off and then switched on, so that every
 // Awake sees its fields set, as in a loaded scene.
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using RalveTor.CCDataHandling;
 using RalveTor.CCObjects;
 using UnityEngine;
@@ -40,11 +43,7 @@ public class LoadingScene
         panel.width = 2368;
         panel.height = 32;
         loadingBar.panel = loadingBar.loadingBarRerence = panel;
-        percentage = Scenes.Make("Percentage", loadingBar.gameObject).AddComponent<UILabel>();
         loadingBar.playEmulation = Scenes.Make("Emulation", loadingBar.gameObject).AddComponent<UITexture>();
-        closeButton = Scenes.Make("Close", loadingBar.gameObject);
-        loadingBar.labelShowsLanguageDownloadProgess = percentage;
-        loadingBar.closeButton = closeButton;
 
         noticeBoard = Scenes.Make("NoticeBoard", root).AddComponent<UITexture>();
         title = Scenes.Make("Title", root).AddComponent<UILabel>();
@@ -56,6 +55,10 @@ public class LoadingScene
         blockView = Scenes.Make("BlockView", root);
         blockView.SetActive(false);
         languagePanel = Scenes.Make("LanguagePanel", root);
+        percentage = Scenes.Make("Percentage", languagePanel).AddComponent<UILabel>();
+        closeButton = Scenes.Make("Close", languagePanel);
+        loadingBar.labelShowsLanguageDownloadProgess = percentage;
+        loadingBar.closeButton = closeButton;
 
         toyCore.loadJson = loadJson;
         toyCore.loadingBar = loadingBar;
@@ -75,8 +78,8 @@ public class LoadingScene
         root.SetActive(true);
     }
 
-    // Runs frames until the app-start download and the notice are in, or the game quits; gives the files
-    // fetched, as their paths on the server.
+    // Runs frames until the app-start download and the notice are in and the loading page is closed, or the
+    // game quits; gives the files fetched and written, as their paths on the server.
     public List<string> Run()
     {
         Host.RunFrames(1);
@@ -84,12 +87,20 @@ public class LoadingScene
         CCLoadDataManager.ProgressFunction bar = CCLoadDataManager.downloadFunction;
         CCLoadDataManager.downloadFunction = (progress, url) =>
         {
-            if (progress == 1) fetched.Add(url.Substring(server.Length + 1));
+            // a request that fails reports progress 1 too; a file is fetched when its .cksum is written after it
+            if (progress == 1)
+            {
+                fetched.Add(url.Substring(server.Length + 1));
+                if (File.Exists(Checksum(fetched.Last()))) File.SetLastWriteTimeUtc(Checksum(fetched.Last()), DateTime.UnixEpoch);
+            }
             bar(progress, url);
         };
-        Host.RunFrames(3000, () => GlobalStaticVariable.finishDownload && GlobalStaticVariable.isCmsDownload && noticeBoard.mainTexture != null);
-        return fetched;
+        Host.RunFrames(3000, () => GlobalStaticVariable.finishDownload && GlobalStaticVariable.isCmsDownload && noticeBoard.mainTexture != null
+            && !loadingBar.gameObject.activeSelf);
+        return fetched.Where(f => File.GetLastWriteTimeUtc(Checksum(f)) > DateTime.UnixEpoch).ToList();
     }
+
+    static string Checksum(string file) { return Path.Combine(Application.persistentDataPath, file + ".cksum"); }
 }
 
 public class ARScene

@@ -43,7 +43,7 @@ public class DynamicLoadMarker: MonoBehaviour
             Debug.Log("===" + DataSetPath);
             bool isValid = File.Exists(DataSetPath);
 			// The tracker is stopped before a dataset is created and activated, since Vuforia
-			// activates datasets only while the tracker is stopped.
+			// activates datasets only while the tracker is stopped; it is started again after the loop.
 			tracker.Stop();
             Debug.Log("is path here " + isValid);
             DataSet datasetLoaded = tracker.CreateDataSet();
@@ -67,7 +67,7 @@ public class DynamicLoadMarker: MonoBehaviour
                 Debug.Log("fail");
             }
         }
-        
+        tracker.Start();
         
 
             // Object data is applied again once all datasets have been loaded.

@@ -199,12 +199,13 @@ public class LoadingBar : MonoBehaviour
                 startDownloadForAppStart = false;
             }
 
-            // Snaps the bar to full and stops updates once every item is counted.
+            // Snaps the bar to full, stops updates once every item is counted and closes the loading page.
             if (downloadProgressForAppStart == GlobalStaticVariable.NumberOfItemToBeDownloadForAppStart)
             {
                 
                 setPanelRect(sizePanel);
                 appDownLoadStart = false;
+                StartCoroutine(CloseAppStartLoadingPage());
             }
         }
     }

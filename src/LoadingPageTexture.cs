@@ -8,7 +8,7 @@ public class LoadingPageTexture : MonoBehaviour
     int height;
 
     /// <summary>
-    /// uiName is set by the caller but not read here; the size is only kept as it was.
+    /// Loads the texture named uiName from Resources, keeping the widget size as it was.
     /// </summary>
     public void CallForLoadingTextureSearchByName()
     {
@@ -16,6 +16,8 @@ public class LoadingPageTexture : MonoBehaviour
 
         this.width = loadText.width;
         this.height = loadText.height;
+
+        loadText.mainTexture = Resources.Load(uiName) as Texture;
 
         loadText.width = width;
         loadText.height = height;

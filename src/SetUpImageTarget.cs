@@ -40,12 +40,12 @@ public class SetUpImageTarget : MonoBehaviour
         }
     }
 
-    //the entry of a VuMark instance id, or null
+    //the entry with a model for a VuMark instance id, or null
     public ImageObjectForEachTracker getVuIdObject(int id)
     {
         foreach (ImageObjectForEachTracker marker in objectForTracker)
         {
-            if (marker.vuMarkerId == id)
+            if (marker.vuMarkerId == id && marker.markerGameObject != null)
             {
                 return marker;
             }

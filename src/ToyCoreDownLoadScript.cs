@@ -36,8 +36,12 @@ public class ToyCoreDownLoadScript : MonoBehaviour
         if (!NetworkCoreCheckHandler.CheckInternet())
         {
             loadJson.CloseNetWork();
-            //with the old files the game goes on with them
+            //with the old files the game goes on with them, without the loading bar
             GlobalStaticVariable.finishDownload = isJsonExist;
+            if (isJsonExist)
+            {
+                loadingBar.TurnOffLoadingPage();
+            }
         }
         else
         {
@@ -195,11 +199,20 @@ public class ToyCoreDownLoadScript : MonoBehaviour
         Debug.Log("fail Download");
         isDownloadFail = true;
         loadJson.CloseNetWork();
+
+        //with the content of an earlier start the game goes on with it, as offline; the lists fetched now are dropped
+        if (isJsonExist)
+        {
+            loadJson.CompleteAllDownloadReplaceJson();
+            CoreLanguage.SearchForLanguagePack();
+            GlobalStaticVariable.finishDownload = true;
+            loadingBar.TurnOffLoadingPage();
+        }
     }
 
     static string Checksum(byte[] bytes)
     {
-        return Convert.ToHexString(MD5.HashData(bytes)).ToLowerInvariant();
+        return BitConverter.ToString(MD5.Create().ComputeHash(bytes)).Replace("-", "").ToLower();
     }
 
     /// <summary>

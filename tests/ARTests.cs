@@ -18,7 +18,8 @@ public class ARTests : GameTest
     [Fact]
     public void DatasetsLoadOnceVuforiaStartsAndTheModelGoesOnItsTarget()
     {
-        Assert.Single(TrackerManager.Instance.GetTracker<ObjectTracker>().GetActiveDataSets());
+        ObjectTracker tracker = TrackerManager.Instance.GetTracker<ObjectTracker>();
+        Assert.Single(tracker.GetActiveDataSets());
         Assert.True(ar.controller.activeSelf);
         Transform model = ar.imageTarget.transform.GetChild(1);
         Assert.Equal("Unicorn", model.name);
@@ -27,6 +28,11 @@ public class ARTests : GameTest
         CoreCustomTrackableEventHandler related = ar.relatedTarget.GetComponent<CoreCustomTrackableEventHandler>();
         Assert.Equal("UnicornTarget", related.relatedMarkerName);
         Assert.Equal(new Vector3(2, 2, 2), related.scale);
+
+        LoadJson.LocalMarkerJsonDataReference.Add(new MarkerJsonData { markerXmlName = "Lost.xml" });
+        ar.dynamicLoadMarker.LoadDataSet();
+        Assert.Equal(2, tracker.GetActiveDataSets().Count());
+        Assert.True(tracker.IsActive);
     }
 
     [Fact]
@@ -73,13 +79,19 @@ public class ARTests : GameTest
         Assert.Empty(GlobalStaticVariable.AllTrackingItem);
     }
 
-    [Fact]
-    public void VuMarkWithNoEntryForItsIdIsNamedNothing()
+    // 0 is the id of the related targets' entries, which hold no model; "A7" reads as 0
+    [Theory]
+    [InlineData("99")]
+    [InlineData("0")]
+    [InlineData("A7")]
+    public void VuMarkWithNoModelForItsIdIsNamedNothing(string id)
     {
         ar.vuMark.VuMarkTarget = new VuMarkTarget();
-        ar.vuMark.VuMarkTarget.InstanceId.StringValue = "99";
+        ar.vuMark.VuMarkTarget.InstanceId.StringValue = id;
         ar.vuMark.ReportStatus(TrackableBehaviour.Status.TRACKED);
         Assert.Equal("nothing", ar.vuMark.name);
+        Assert.Equal(0, ar.vuMark.transform.childCount);
+        ar.vuMark.ReportStatus(TrackableBehaviour.Status.NOT_FOUND);
         Assert.Equal(0, ar.vuMark.transform.childCount);
     }
 

@@ -22,6 +22,7 @@ public class AppStartTests : GameTest
         Assert.Equal(md5.ToLowerInvariant(), File.ReadAllText(Data("Objects/Unicorn.assetbundle.cksum")));
         Assert.False(File.Exists(Data("Jsons/LanguageListTemp.json")));
         Assert.Equal(1068, loading.loadingBar.panel.x);
+        Assert.False(loading.loadingBar.gameObject.activeSelf);
         Assert.True(GlobalStaticVariable.finishDownload);
         Assert.Equal("English", CoreLanguage.LanguagePref);
     }
@@ -61,20 +62,46 @@ public class AppStartTests : GameTest
         Host.RunFrames(20);
         Assert.False(Application.quitCalled);
         Assert.True(GlobalStaticVariable.finishDownload);
+        Assert.False(loading.loadingBar.gameObject.activeSelf);
         Assert.Equal(2, LoadJson.LocalLanguageJsonDataReference.Count);
     }
 
     [Fact]
-    public void AFailedDownloadStopsTheRestAndClosesTheNetwork()
+    public void AFailedDownloadQuitsWithoutContentAndGoesOnWithTheOldContent()
     {
         string server = CopyServer();
-        File.Delete(Path.Combine(server, "Objects/Unicorn.assetbundle"));
-        StartLoading(new System.Uri(server).AbsoluteUri);
+        string uri = new System.Uri(server).AbsoluteUri;
+        string bundle = Path.Combine(server, "Objects/Unicorn.assetbundle");
+        File.Move(bundle, bundle + ".away");
+        StartLoading(uri);
 
         Assert.True(Application.quitCalled);
         Assert.True(File.Exists(Data("Pictures/Chinese.png")));
         Assert.False(File.Exists(Data("Language/Montserrat.assetbundle")));
         Assert.False(GlobalStaticVariable.finishDownload);
+
+        File.Move(bundle + ".away", bundle);
+        Restart();
+        StartLoading(uri);
+        string languages = Path.Combine(server, "Jsons/LanguageListVer2.json");
+        File.WriteAllText(languages, File.ReadAllText(languages).Replace("\"Chinese\", \"Version\": 1.0", "\"Chinese\", \"Version\": 2.0"));
+        File.WriteAllText(Path.Combine(server, "Pictures/Chinese.png"), "new");
+        string objects = Path.Combine(server, "Jsons/MarkerAndObjectListUnicorn.json");
+        File.WriteAllText(objects, File.ReadAllText(objects).Replace("\"Unicorn\", \"Version\": 1.0", "\"Unicorn\", \"Version\": 2.0"));
+        File.Move(bundle, bundle + ".away");
+        Restart();
+        StartLoading(uri);
+
+        Assert.False(Application.quitCalled);
+        Assert.True(GlobalStaticVariable.finishDownload);
+        Assert.False(loading.loadingBar.gameObject.activeSelf);
+        Assert.Equal("Montserrat-Bold", loading.title.trueTypeFont.name);
+        Assert.Equal("new", File.ReadAllText(Data("Pictures/Chinese.png")));
+        Assert.False(File.Exists(Data("Jsons/LanguageListTemp.json")) || File.Exists(Data("Jsons/MarkerAndObjectListUnicornTemp.json")));
+
+        File.Move(bundle + ".away", bundle);
+        Restart();
+        Assert.Contains("Objects/Unicorn.assetbundle", StartLoading(uri));
     }
 
     [Fact]

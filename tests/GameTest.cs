@@ -19,7 +19,6 @@ public abstract class GameTest
     protected GameTest()
     {
         Restart();
-        PlayerPrefs.DeleteAll();
     }
 
     // Each static of the game and its stand-ins with its first value; a list or other object is made anew.
@@ -33,15 +32,13 @@ public abstract class GameTest
             .Where(f => !f.IsLiteral && !f.IsInitOnly).Select(f => (f, f.GetValue(null))).ToList();
     }
 
-    // A new run of the app on the same data folder, keeping the stored language as a device keeps it.
+    // A new run of the app on the same data folder.
     protected void Restart()
     {
-        string language = PlayerPrefs.HasKey("Language") ? CoreLanguage.LanguagePref : null;
         foreach ((FieldInfo field, object value) in firstValues)
             field.SetValue(null, value == null || value is string || value.GetType().IsValueType ? value : Activator.CreateInstance(value.GetType(), true));
         Application.persistentDataPath = data;
         Debug.logger.logEnabled = false;
-        if (language != null) CoreLanguage.LanguagePref = language;
     }
 
     // The loading scene run until the app-start download and the notice are done; gives the files fetched.

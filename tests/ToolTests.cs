@@ -114,6 +114,9 @@ public class ToolTests : GameTest
         Host.RunFrames(1);
         Assert.Same(picture, page.mainTexture);
         Assert.Equal(640, page.width);
+        scene.loadingBar.ChangeTextureForImageLoadingPageByName("download button/btn_DL_5");
+        Assert.Equal("btn_DL_5", page.mainTexture.name);
+        Assert.Equal(640, page.width);
     }
 
     [Fact]

@@ -1,8 +1,9 @@
 // Stand-in for Unity's Application, Screen, PlayerPrefs, Debug and math types: plain values that the host
-// (example, tests) may set, PlayerPrefs kept in memory, Debug.Log written to standard output.
+// (example, tests) may set, PlayerPrefs kept in the data folder, Debug.Log written to standard output.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -27,15 +28,27 @@ namespace UnityEngine
         public static int height = 720;
     }
 
+    // Kept in a file of the data folder, so that a later run on that folder finds them, as a device keeps them.
     public static class PlayerPrefs
     {
-        static Dictionary<string, string> values = new Dictionary<string, string>();
+        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
 
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static string GetString(string key) { return values.TryGetValue(key, out string v) ? v : string.Empty; }
-        public static void SetString(string key, string value) { values[key] = value; }
+        static Dictionary<string, string> Values()
+        {
+            return File.Exists(FilePath) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath)) : new Dictionary<string, string>();
+        }
+
+        public static bool HasKey(string key) { return Values().ContainsKey(key); }
+        public static string GetString(string key) { return Values().TryGetValue(key, out string v) ? v : string.Empty; }
+        public static void SetString(string key, string value)
+        {
+            Dictionary<string, string> values = Values();
+            values[key] = value;
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(values));
+        }
         public static void Save() { }
-        public static void DeleteAll() { values.Clear(); }
+        public static void DeleteAll() { if (File.Exists(FilePath)) File.Delete(FilePath); }
     }
 
     public class Logger
