@@ -91,7 +91,8 @@ public class LoadingScene
             if (progress == 1)
             {
                 fetched.Add(url.Substring(server.Length + 1));
-                if (File.Exists(Checksum(fetched.Last()))) File.SetLastWriteTimeUtc(Checksum(fetched.Last()), DateTime.UnixEpoch);
+                string checksum = Checksum(fetched[fetched.Count - 1]);
+                if (File.Exists(checksum)) File.SetLastWriteTimeUtc(checksum, DateTime.UnixEpoch);
             }
             bar(progress, url);
         };

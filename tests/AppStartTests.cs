@@ -35,8 +35,7 @@ public class AppStartTests : GameTest
         Restart();
         Assert.Empty(StartLoading(new System.Uri(server).AbsoluteUri).Where(f => !f.StartsWith("Jsons/")));
 
-        string list = Path.Combine(server, "Jsons/MarkerAndObjectListUnicorn.json");
-        File.WriteAllText(list, File.ReadAllText(list).Replace("\"ObjectName\": \"Unicorn\", \"Version\": 1.0", "\"ObjectName\": \"Unicorn\", \"Version\": 2.0"));
+        Raise(server, "MarkerAndObjectListUnicorn.json", "Unicorn");
         File.WriteAllText(Path.Combine(server, "Objects/Unicorn.assetbundle"), "Unicorn: Renderer\n");
         Restart();
         List<string> fetched = StartLoading(new System.Uri(server).AbsoluteUri);
@@ -83,11 +82,9 @@ public class AppStartTests : GameTest
         File.Move(bundle + ".away", bundle);
         Restart();
         StartLoading(uri);
-        string languages = Path.Combine(server, "Jsons/LanguageListVer2.json");
-        File.WriteAllText(languages, File.ReadAllText(languages).Replace("\"Chinese\", \"Version\": 1.0", "\"Chinese\", \"Version\": 2.0"));
+        Raise(server, "LanguageListVer2.json", "Chinese");
         File.WriteAllText(Path.Combine(server, "Pictures/Chinese.png"), "new");
-        string objects = Path.Combine(server, "Jsons/MarkerAndObjectListUnicorn.json");
-        File.WriteAllText(objects, File.ReadAllText(objects).Replace("\"Unicorn\", \"Version\": 1.0", "\"Unicorn\", \"Version\": 2.0"));
+        Raise(server, "MarkerAndObjectListUnicorn.json", "Unicorn");
         File.Move(bundle, bundle + ".away");
         Restart();
         StartLoading(uri);
@@ -102,6 +99,13 @@ public class AppStartTests : GameTest
         File.Move(bundle + ".away", bundle);
         Restart();
         Assert.Contains("Objects/Unicorn.assetbundle", StartLoading(uri));
+    }
+
+    // The entry of that name in a list on the server goes from version 1.0 to 2.0.
+    static void Raise(string server, string list, string name)
+    {
+        string path = Path.Combine(server, "Jsons", list);
+        File.WriteAllText(path, File.ReadAllText(path).Replace("\"" + name + "\", \"Version\": 1.0", "\"" + name + "\", \"Version\": 2.0"));
     }
 
     [Fact]
