@@ -1087,16 +1087,14 @@ public class LoadJson : MonoBehaviour
         Debug.Log("=== Compare Object item ===");
         foreach (ObjectJsonData onlineObjectJsonData in OnlineObjectJsonDataReference)
         {
-            // Objects are matched on associatedMarkerName, not objectName, so two objects sharing
-            // a marker both compare against every local object on that marker and the last match
-            // decides isDownload.
-            string onlineObjectName = onlineObjectJsonData.associatedMarkerName;
+            // Objects are matched on objectName, so objects sharing a marker are compared apart.
+            string onlineObjectName = onlineObjectJsonData.objectName;
 
             bool isLocalExist = false;
 
             foreach (ObjectJsonData localObjectData in LocalObjectJsonDataReference)
             {
-                if (localObjectData.associatedMarkerName.Equals(onlineObjectName))
+                if (localObjectData.objectName.Equals(onlineObjectName))
                 {
                     isLocalExist = true;
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Reads the widget size and writes it straight back.
+/// Loads the texture named uiName from Resources at Start, keeping the widget size as it was.
 /// </summary>
 public class LoadTexture : MonoBehaviour {
 
@@ -16,6 +16,8 @@ public class LoadTexture : MonoBehaviour {
 
         width = temp.width;
         height = temp.height;
+
+        temp.mainTexture = Resources.Load(uiName) as Texture;
 
         temp.width = width;
         temp.height = height;

@@ -130,6 +130,21 @@ public class AppStartTests : GameTest
         Assert.Equal(new[] { "English", "Chinese", "German" }, LoadJson.LocalLanguageJsonDataReference.Select(l => l.languageName));
         Assert.Equal(new[] { false, true, true }, LoadJson.LocalLanguageJsonDataReference.Select(l => l.isDownload));
         Assert.Equal(2, loadJson.ReturnNumberOfDownLoadCountForLanguage());
+
+        LoadJson.LocalObjectJsonDataReference = new List<ObjectJsonData>
+        {
+            new ObjectJsonData { objectName = "Unicorn", associatedMarkerName = "UnicornTarget", versionForObjectJson = 1 },
+            new ObjectJsonData { objectName = "Pegasus", associatedMarkerName = "UnicornTarget", versionForObjectJson = 2 },
+        };
+        loadJson.OnlineObjectJsonDataReference = new List<ObjectJsonData>
+        {
+            new ObjectJsonData { objectName = "Unicorn", associatedMarkerName = "UnicornTarget", versionForObjectJson = 1.5f },
+            new ObjectJsonData { objectName = "Pegasus", associatedMarkerName = "UnicornTarget", versionForObjectJson = 2 },
+        };
+
+        loadJson.ListCompareFunctionForObjectJsonData();
+
+        Assert.Equal(new[] { true, false }, LoadJson.LocalObjectJsonDataReference.Select(o => o.isDownload));
     }
 
     [Fact]

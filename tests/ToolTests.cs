@@ -95,8 +95,13 @@ public class ToolTests : GameTest
         Screen.width = 1024;
         Screen.height = 768;
         LoadingScene scene = new LoadingScene(Server);
+        UITexture page = Scenes.Make("Page", scene.root).AddComponent<UITexture>();
+        page.width = 640;
+        page.gameObject.AddComponent<LoadTexture>().uiName = "download button/btn_DL_3";
         Application.internetReachability = NetworkReachability.NotReachable;
         Host.RunFrames(1);
+        Assert.Equal("btn_DL_3", page.mainTexture.name);
+        Assert.Equal(640, page.width);
         Assert.Equal(-1300, scene.loadingBar.panel.x);
         Assert.Equal(2368, scene.loadingBar.gap);
 
@@ -105,13 +110,9 @@ public class ToolTests : GameTest
         scene.loadingBar.ResourceLoadTexture(3);
         Assert.Equal("btn_DL_3", scene.loadingBar.playEmulation.mainTexture.name);
 
-        UITexture page = Scenes.Make("Page", scene.root).AddComponent<UITexture>();
-        page.width = 640;
-        page.gameObject.AddComponent<LoadTexture>();
         scene.loadingBar.middlePictureLoadingPage = page.gameObject.AddComponent<LoadingPageTexture>();
         Texture2D picture = new Texture2D(4, 4);
         scene.loadingBar.ChangeTextureForImageLoadingPageByTexture(picture);
-        Host.RunFrames(1);
         Assert.Same(picture, page.mainTexture);
         Assert.Equal(640, page.width);
         scene.loadingBar.ChangeTextureForImageLoadingPageByName("download button/btn_DL_5");
