@@ -87,21 +87,13 @@ public class LoadingScene
         CCLoadDataManager.ProgressFunction bar = CCLoadDataManager.downloadFunction;
         CCLoadDataManager.downloadFunction = (progress, url) =>
         {
-            // a request that fails reports progress 1 too; a file is fetched when its .cksum is written after it
-            if (progress == 1)
-            {
-                fetched.Add(url.Substring(server.Length + 1));
-                string checksum = Checksum(fetched[fetched.Count - 1]);
-                if (File.Exists(checksum)) File.SetLastWriteTimeUtc(checksum, DateTime.UnixEpoch);
-            }
+            if (progress == 1) fetched.Add(url.Substring(server.Length + 1));
             bar(progress, url);
         };
         Host.RunFrames(3000, () => GlobalStaticVariable.finishDownload && GlobalStaticVariable.isCmsDownload && noticeBoard.mainTexture != null
             && !loadingBar.gameObject.activeSelf);
-        return fetched.Where(f => File.GetLastWriteTimeUtc(Checksum(f)) > DateTime.UnixEpoch).ToList();
+        return fetched;
     }
-
-    static string Checksum(string file) { return Path.Combine(Application.persistentDataPath, file + ".cksum"); }
 }
 
 public class ARScene

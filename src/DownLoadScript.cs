@@ -36,6 +36,7 @@ public class DownLoadScript : MonoBehaviour
             else
             {
                 Debug.Log("error");
+                www.Dispose();
                 isNetworkError = true;
             }
         }, () => 

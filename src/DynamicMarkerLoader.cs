@@ -63,8 +63,9 @@ public class DynamicLoadMarker: MonoBehaviour
                 }
                 tracker.Start();
             }else{
-                // A dataset that fails to load is skipped and the loop goes on.
+                // A dataset that fails to load is destroyed and the loop goes on.
                 Debug.Log("fail");
+                tracker.DestroyDataSet(datasetLoaded, false);
             }
         }
         tracker.Start();

@@ -145,10 +145,17 @@ public class LoadDataBase : MonoBehaviour {
             if (timer > timeOut)
             {
                 fail = true;
+                cmsFail = true;
+
+                if (retryCms == null && ignoreNetworkPopup)
+                {
+                    retryCms = StartCoroutine(RetryCms());
+                }
 
                 if (!ignoreNetworkPopup)
                 {
                     networkWarningForCMS.SetActive(true);
+                    LoadingBar.BlockGameObject.SetActive(false);
                     buttonFlow.OnClickCallForLanguageCloseFunction();
                 }
 
@@ -166,11 +173,12 @@ public class LoadDataBase : MonoBehaviour {
 
         if (NetworkCoreCheckHandler.CheckInternet() && string.IsNullOrEmpty(www.error)  )
         {
-            if (www.texture != null)
+            Texture2D texture = www.texture;
+            if (texture != null)
             {
-                cmsImage = www.texture;
+                cmsImage = texture;
 
-                textureForNoticeBroad.mainTexture = www.texture;
+                textureForNoticeBroad.mainTexture = texture;
 
                 // Forces the widget to 750x750 whatever the downloaded image size is.
                 textureForNoticeBroad.width = 750;
@@ -179,7 +187,7 @@ public class LoadDataBase : MonoBehaviour {
                 Debug.Log("===== image get Successfull ===at : " + imagePath);
 
                 // keep the image for when the network fails.
-                File.WriteAllBytes(imagePath, www.texture.EncodeToPNG());
+                File.WriteAllBytes(imagePath, texture.EncodeToPNG());
 
                 if (retryImage != null)
                 {
@@ -244,10 +252,17 @@ public class LoadDataBase : MonoBehaviour {
             if (timer > timeOut)
             {
                 fail = true;
+                cmsFail = true;
+
+                if (retryCms == null && ignoreNetworkPopup)
+                {
+                    retryCms = StartCoroutine(RetryCms());
+                }
 
                 if (!ignoreNetworkPopup)
                 {
                     networkWarningForCMS.SetActive(true);
+                    LoadingBar.BlockGameObject.SetActive(false);
                     buttonFlow.OnClickCallForLanguageCloseFunction();
                 }
 
@@ -341,8 +356,8 @@ public class LoadDataBase : MonoBehaviour {
     }
 
     /// <summary>
-    /// Every 2 s it refetches the text in the current preferred language while the last fetch
-    /// failed, and stops once the download is flagged done.
+    /// Every 2 s it refetches the text and the image in the current preferred language, English
+    /// when none is stored, while the last fetch failed, and stops once the download is flagged done.
     /// </summary>
     private IEnumerator RetryCms()
     {
@@ -353,7 +368,12 @@ public class LoadDataBase : MonoBehaviour {
             if(cmsFail)
             {
                 LanguageType = CoreLanguage.LanguagePref;
+                if (string.IsNullOrEmpty(LanguageType))
+                {
+                    LanguageType = "English";
+                }
                 StartCoroutine(GetDataBaseInfor(LanguageType));
+                StartCoroutine(GetDataBaseImage(LanguageType));
             }
             else if(GlobalStaticVariable.isCmsDownload)
             {

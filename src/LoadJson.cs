@@ -649,14 +649,13 @@ public class LoadJson : MonoBehaviour
 
         if (!string.IsNullOrEmpty(stringSequence))
         {
-            // Unlike the online reader, there is no null check on the parse result here; a file
-            // that is not a JSON array fails on the Count access below.
+            // A file that is not a JSON array leaves the local lists empty.
             IList baseItem = Json.Deserialize(stringSequence) as IList;
 
             //To Parse and store in List Local Marker Parameter
             //To Parse and store in List Local Unicorn And Scene Parameter
             //To Parse and store in List Local UI Parameter and Object Parameter
-            for (int i = 0; i < (baseItem as ICollection).Count; i++)
+            for (int i = 0; baseItem != null && i < (baseItem as ICollection).Count; i++)
             {
                 IDictionary data = baseItem[i] as IDictionary;
 
@@ -790,7 +789,7 @@ public class LoadJson : MonoBehaviour
             {
                 // Only the selected language needs its font bundle and .cksum; the fonts of other
                 // languages are not required at startup.
-                if (languageJsonData.languageName.Equals(deviceLanguageSetting))
+                if (languageJsonData.deviceLanguage.Equals(deviceLanguageSetting) || languageJsonData.languageName.Equals(deviceLanguageSetting))
                 {
                     Debug.Log("check  local current language package " + deviceLanguageSetting);
                     if (File.Exists(languageFolderPath + languageJsonData.fontPackageName + ".assetbundle") && File.Exists(languageFolderPath + languageJsonData.fontPackageName + ".assetbundle.cksum"))

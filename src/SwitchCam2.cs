@@ -13,6 +13,11 @@ public class SwitchCam2: MonoBehaviour
     {
     }
 
+    void OnDestroy()
+    {
+        VuforiaARController.Instance.UnregisterVuforiaStartedCallback(callBack);
+    }
+
     void Start()
     {
         // Logs the current camera direction before the forced restart.
@@ -33,7 +38,8 @@ public class SwitchCam2: MonoBehaviour
 
     void RestartCamera()
     {
-        // The switch runs only when Vuforia next reports it has started.
+        // The switch runs once, when Vuforia next reports it has started; a second press adds no second run.
+        VuforiaARController.Instance.UnregisterVuforiaStartedCallback(callBack);
         VuforiaARController.Instance.RegisterVuforiaStartedCallback(callBack);
     }
 
@@ -71,6 +77,7 @@ public class SwitchCam2: MonoBehaviour
 
     void callBack()
     {
+        VuforiaARController.Instance.UnregisterVuforiaStartedCallback(callBack);
         Vuforia.CameraDevice.CameraDirection testVal = CameraDevice.Instance.GetCameraDirection();
 
         Debug.Log(" Cam Switch " + testVal);

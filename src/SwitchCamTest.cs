@@ -13,6 +13,11 @@ public class SwitchCamTest : MonoBehaviour
     {
     }
 
+    void OnDestroy()
+    {
+        VuforiaARController.Instance.UnregisterVuforiaStartedCallback(callBack);
+    }
+
     void Start()
     {
         // Same restart sequence as SwitchCam2, without the step logging.
@@ -33,7 +38,8 @@ public class SwitchCamTest : MonoBehaviour
 
     void RestartCamera()
     {
-        // The callback runs on the next Vuforia start, not straight away.
+        // The callback runs once, on the next Vuforia start, not straight away; a second press adds no second run.
+        VuforiaARController.Instance.UnregisterVuforiaStartedCallback(callBack);
         VuforiaARController.Instance.RegisterVuforiaStartedCallback(callBack);
     }
 
@@ -65,6 +71,7 @@ public class SwitchCamTest : MonoBehaviour
 
     void callBack()
     {
+        VuforiaARController.Instance.UnregisterVuforiaStartedCallback(callBack);
         Vuforia.CameraDevice.CameraDirection testVal = CameraDevice.Instance.GetCameraDirection();
 
         CameraDevice.Instance.Stop();

@@ -77,6 +77,11 @@ public class ARTests : GameTest
         ar.vuMark.ReportStatus(TrackableBehaviour.Status.NOT_FOUND);
         Assert.Equal(0, ar.vuMark.transform.childCount);
         Assert.Empty(GlobalStaticVariable.AllTrackingItem);
+
+        // found again while it holds its model and plane: both are dropped
+        ar.vuMark.ReportStatus(TrackableBehaviour.Status.TRACKED);
+        ar.vuMark.ReportStatus(TrackableBehaviour.Status.EXTENDED_TRACKED);
+        Assert.Equal(0, ar.vuMark.transform.childCount);
     }
 
     // 0 is the id of the related targets' entries, which hold no model; "A7" reads as 0
@@ -86,6 +91,7 @@ public class ARTests : GameTest
     [InlineData("A7")]
     public void VuMarkWithNoModelForItsIdIsNamedNothing(string id)
     {
+        ar.vuMark.gameObject.AddComponent<MarkerSetUpComponent>();
         ar.vuMark.VuMarkTarget = new VuMarkTarget();
         ar.vuMark.VuMarkTarget.InstanceId.StringValue = id;
         ar.vuMark.ReportStatus(TrackableBehaviour.Status.TRACKED);
@@ -109,6 +115,23 @@ public class ARTests : GameTest
         switchCamTest.CamSwitch();
         Assert.Equal(CameraDevice.CameraDirection.CAMERA_BACK, CameraDevice.Instance.GetCameraDirection());
         Assert.True(CameraDevice.Instance.running && TrackerManager.Instance.GetTracker<ObjectTracker>().IsActive);
+
+        // pressed twice before Vuforia starts, it switches once; a pressed switch that is destroyed does not switch
+        Restart();
+        SwitchCam2 pressedTwice = new GameObject("ARCamera").AddComponent<SwitchCam2>();
+        pressedTwice.CamSwitch();
+        pressedTwice.CamSwitch();
+        new GameObject("Vuforia").AddComponent<VuforiaBehaviour>();
+        Host.RunFrames(1);
+        Assert.Equal(CameraDevice.CameraDirection.CAMERA_FRONT, CameraDevice.Instance.GetCameraDirection());
+
+        Restart();
+        SwitchCam2 destroyed = new GameObject("ARCamera").AddComponent<SwitchCam2>();
+        destroyed.CamSwitch();
+        Object.DestroyImmediate(destroyed.gameObject);
+        new GameObject("Vuforia").AddComponent<VuforiaBehaviour>();
+        Host.RunFrames(1);
+        Assert.Equal(CameraDevice.CameraDirection.CAMERA_DEFAULT, CameraDevice.Instance.GetCameraDirection());
     }
 
     [Fact]

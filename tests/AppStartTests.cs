@@ -153,6 +153,13 @@ public class AppStartTests : GameTest
         StartLoading(Server);
         Assert.True(loading.loadJson.CheckIsAllFileExist());
 
+        // the preference holds the chosen entry's DeviceLanguage, here other than its Language
+        LoadJson.LocalLanguageJsonDataReference.Single(l => l.languageName == "English").deviceLanguage = "en";
+        CoreLanguage.LanguagePref = "en";
+        File.Move(Data("Language/Montserrat.assetbundle"), Data("Montserrat.assetbundle"));
+        Assert.False(loading.loadJson.CheckIsAllFileExist());
+        File.Move(Data("Montserrat.assetbundle"), Data("Language/Montserrat.assetbundle"));
+
         File.Delete(Data("Objects/Unicorn.assetbundle.cksum"));
         Assert.False(loading.loadJson.CheckIsAllFileExist());
     }

@@ -62,4 +62,13 @@ public abstract class GameTest
     }
 
     protected string Data(string path) { return Path.Combine(data, path); }
+
+    // A server that takes the connection and never answers, until it is stopped.
+    protected System.Net.Sockets.TcpListener stalled = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+
+    protected string StalledServer()
+    {
+        stalled.Start();
+        return "http://" + stalled.LocalEndpoint;
+    }
 }

@@ -30,6 +30,7 @@ public class NoticeAndLanguageTests : GameTest
         File.Delete(noticeFile);
         loading = new LoadingScene(new System.Uri(server).AbsoluteUri);
         Host.RunFrames(300, () => GlobalStaticVariable.finishDownload);
+        CoreLanguage.LanguagePref = string.Empty;
         Host.RunFrames(50);
         Assert.Equal("", loading.title.text);
         Assert.False(GlobalStaticVariable.isCmsDownload);
@@ -38,6 +39,20 @@ public class NoticeAndLanguageTests : GameTest
         Host.RunFrames(110);
         Assert.Equal("Welcome to the unicorns", loading.title.text);
         Assert.True(GlobalStaticVariable.isCmsDownload);
+
+        // a server that never answers times out after 8 s: fetched again, and on the language path the screen is freed
+        string noticeURL = loading.loadDataBase.dataBaseURl;
+        loading.loadDataBase.dataBaseURl = StalledServer() + "/";
+        loading.title.text = "";
+        loading.blockView.SetActive(true);
+        LoadDataBase.GetDataBaseinforForNewLanguage("English", false);
+        loading.loadDataBase.StartCoroutine(loading.loadDataBase.GetDataBaseInfor("English"));
+        Host.RunFrames(420);
+        stalled.Stop();
+        loading.loadDataBase.dataBaseURl = noticeURL;
+        Assert.False(loading.blockView.activeSelf);
+        Host.RunFrames(150);
+        Assert.Equal("Welcome to the unicorns", loading.title.text);
     }
 
     [Fact]

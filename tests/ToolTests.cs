@@ -34,12 +34,13 @@ public class ToolTests : GameTest
 
         List<WWW> results = null;
         List<string> names = null;
-        CCDownloadController.Instance.DownloadMultiAssetBundles(new List<string> { Server + "/Xml/Unicorn.xml", Server + "/Xml/Unicorn.dat" },
-            new List<string> { "xml", "dat" }, new List<string> { "1", "2" }, CCLoadDataManager.DownloadProgress, (list, n, v) => { results = list; names = n; }, () => { });
+        CCDownloadController.Instance.DownloadMultiAssetBundles(new List<string> { Server + "/Xml/Unicorn.xml", Server + "/Xml/Missing.xml", Server + "/Xml/Unicorn.dat" },
+            new List<string> { "xml", "missing", "dat" }, new List<string> { "1", "2", "3" }, CCLoadDataManager.DownloadProgress, (list, n, v) => { results = list; names = n; }, () => { });
         Host.RunFrames(10);
-        Assert.Equal(2, results.Count);
-        Assert.Equal(new[] { "xml", "dat" }, names);
-        Assert.StartsWith("blank", results[1].text);
+        Assert.Equal(3, results.Count);
+        Assert.Null(results[1]);
+        Assert.Equal(new[] { "xml", "missing", "dat" }, names);
+        Assert.StartsWith("blank", results[2].text);
 
         Assert.True(CCWriteDataManager.DirectoryExists(Path.Combine(data, "a"), true));
         Assert.True(CCWriteDataManager.WriteToPath(Path.Combine(data, "a"), "b.txt", "text"));
@@ -55,7 +56,19 @@ public class ToolTests : GameTest
         Host.RunFrames(5);
         Assert.True(download.isNetworkError);
 
-        bool failed = false;
+        bool finished = false, failed = false;
+        CCDownloadController.Instance.DownloadSingleFile(Server + "/Objects/Missing.assetbundle", CCLoadDataManager.DownloadProgress, www => finished = true, () => failed = true);
+        Host.RunFrames(5);
+        Assert.True(failed && !finished);
+
+        // a server that never answers fails the download once the progress has not moved for 5 s
+        failed = false;
+        CCDownloadController.Instance.DownloadSingleFile(StalledServer() + "/Xml/Unicorn.xml", CCLoadDataManager.DownloadProgress, www => finished = true, () => failed = true);
+        Host.RunFrames(300, () => failed);
+        stalled.Stop();
+        Assert.True(failed && !finished);
+
+        failed = false;
         Application.internetReachability = NetworkReachability.NotReachable;
         CCDownloadController.Instance.DownloadSingleFile(Server + "/Xml/Unicorn.xml", CCLoadDataManager.DownloadProgress, www => { }, () => failed = true);
         Host.RunFrames(5);

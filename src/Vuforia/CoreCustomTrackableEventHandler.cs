@@ -204,9 +204,10 @@ public class CoreCustomTrackableEventHandler : UnityEngine.MonoBehaviour, ITrack
             }else{
             Debug.Log("============nothing========= " + gameObject.name);
                 //Destroy all it
-                foreach (Transform child in transform)
+                // From the last child down, as DestroyImmediate shifts the indices at once.
+                for (int i = transform.childCount - 1; i >= 0; i--)
                 {
-                    DestroyImmediate(child.gameObject);
+                    DestroyImmediate(transform.GetChild(i).gameObject);
                 }
             }
         }
@@ -280,7 +281,7 @@ public class CoreCustomTrackableEventHandler : UnityEngine.MonoBehaviour, ITrack
     private void OnTrackingLost(){
         isTrack = false;
         // The effect repeat runs only after at least one found event.
-        if(markerComponentScript != null && isFirstTrackCompleted == true)
+        if(markerComponentScript != null && markerComponentScript.emissionController != null && isFirstTrackCompleted == true)
             markerComponentScript.emissionController.TimeForEffectRepeat();
         Renderer[] rendererComponents = GetComponentsInChildren<Renderer>(true);
         Collider[] colliderComponents = GetComponentsInChildren<Collider>(true);

@@ -75,13 +75,16 @@ namespace RalveTor.CCDataHandling {
 			// that order matches the url list order.
 			List<WWW> results = new List<WWW> (urls.Count);
 
-			// A failed download calls failCallback but does not stop the loop, so the finish
-			// callback can get fewer results than there are urls.
+			// A failed download calls failCallback and holds its place in the results with null;
+			// the loop goes on.
 			foreach(var url in urls) {
 				yield return StartCoroutine(downloadFile(url, progressCallback, 
 					(www) => {
 						results.Add(www);
-					}, failCallback));
+					}, () => {
+						results.Add(null);
+						failCallback();
+					}));
 			}
 
 			yield return new WaitForEndOfFrame();
@@ -102,6 +105,7 @@ namespace RalveTor.CCDataHandling {
 			int lastViewTime =  (int)(System.DateTime.Now - EpochStart).TotalSeconds;
 			float timer = 0f;
 		    float timeOut = 5f;
+			float lastProgress = 0f;
 
 			NetworkCoreCheckHandler.startNetworkCheck ();
 
@@ -120,6 +124,7 @@ namespace RalveTor.CCDataHandling {
 						Debug.Log ("====CSL Network====");
 						// failCallback is called without a null check, so callers must always pass
 						// one.
+						www.Dispose ();
 						failCallback ();
 						yield break;
 
@@ -128,24 +133,40 @@ namespace RalveTor.CCDataHandling {
 					if (NetworkCoreCheckHandler.CheckInternet() == false) {
 						NetworkCoreCheckHandler.isNetworkError = true;
 						Debug.Log ("====no Network====");
+						www.Dispose ();
 						failCallback ();
 						yield break;
 					}
 					#endregion
 
-					timer += UnityEngine.Time.deltaTime;
+					// The timer counts the time since the progress last moved; a stall past timeOut fails.
+					timer = www.progress > lastProgress ? 0f : timer + UnityEngine.Time.deltaTime;
+					lastProgress = www.progress;
+					if (timer > timeOut) {
+						www.Dispose ();
+						failCallback ();
+						yield break;
+					}
 
 					if (string.IsNullOrEmpty (www.error)) {
 						progressCallback (www.progress, url);
 
 						yield return null;
 					}else {
+						www.Dispose ();
 						failCallback ();
 						yield break;
 					}
 				}
 
 				yield return new WaitForEndOfFrame ();
+
+				// A request that failed between two frames is done with its error set.
+				if (!string.IsNullOrEmpty (www.error)) {
+					www.Dispose ();
+					failCallback ();
+					yield break;
+				}
 
 				// The finish callback only runs when progress reached exactly 1, and the final
 				// progress report is sent just before it.
