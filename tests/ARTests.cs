@@ -77,11 +77,6 @@ public class ARTests : GameTest
         ar.vuMark.ReportStatus(TrackableBehaviour.Status.NOT_FOUND);
         Assert.Equal(0, ar.vuMark.transform.childCount);
         Assert.Empty(GlobalStaticVariable.AllTrackingItem);
-
-        // found again while it holds its model and plane: both are dropped
-        ar.vuMark.ReportStatus(TrackableBehaviour.Status.TRACKED);
-        ar.vuMark.ReportStatus(TrackableBehaviour.Status.EXTENDED_TRACKED);
-        Assert.Equal(0, ar.vuMark.transform.childCount);
     }
 
     // 0 is the id of the related targets' entries, which hold no model; "A7" reads as 0

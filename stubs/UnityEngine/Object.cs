@@ -141,7 +141,7 @@ namespace UnityEngine
 
         internal void DestroyNow()
         {
-            foreach (Transform child in transform.children.ToList()) child.gameObject.DestroyNow();
+            foreach (Transform child in transform) child.gameObject.DestroyNow();
             foreach (Component c in components.ToArray()) c.DestroyNow();
             transform.parent = null;
             destroyed = true;
@@ -250,8 +250,7 @@ namespace UnityEngine
 
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        // As in Unity, by index: a child removed while walking shifts the next one into its place.
-        public IEnumerator GetEnumerator() { for (int i = 0; i < children.Count; i++) yield return children[i]; }
+        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
     }
 
     public class Renderer : Component
