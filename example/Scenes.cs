@@ -1,10 +1,7 @@
 // Unity's part: builds the objects that the game's loading scene and AR scene would hold, with their fields
 // wired as the scenes wire them. Each root is built switched off and then switched on, so that every
 // Awake sees its fields set, as in a loaded scene.
-using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Linq;
 using RalveTor.CCDataHandling;
 using RalveTor.CCObjects;
 using UnityEngine;

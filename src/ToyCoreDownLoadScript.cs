@@ -171,21 +171,14 @@ public class ToyCoreDownLoadScript : MonoBehaviour
 
         CCDownloadController.Instance.DownloadSingleFile(serverURL + "/" + folder + "/" + fileName, CCLoadDataManager.DownloadProgress, www =>
         {
-            if (string.IsNullOrEmpty(www.error))
+            CCWriteDataManager.DirectoryExists(folderPath, true);
+            CCWriteDataManager.WriteToPath(folderPath, saveName, www.bytes);
+            CCWriteDataManager.WriteToPath(folderPath, fileName + ".cksum", Checksum(www.bytes));
+            if (finish != null)
             {
-                CCWriteDataManager.DirectoryExists(folderPath, true);
-                CCWriteDataManager.WriteToPath(folderPath, saveName, www.bytes);
-                CCWriteDataManager.WriteToPath(folderPath, fileName + ".cksum", Checksum(www.bytes));
-                if (finish != null)
-                {
-                    finish(www);
-                }
-                isFinish = true;
+                finish(www);
             }
-            else
-            {
-                Fail();
-            }
+            isFinish = true;
         }, Fail);
 
         while (!isFinish && !isDownloadFail)
