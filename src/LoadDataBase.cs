@@ -434,11 +434,11 @@ public class LoadDataBase : MonoBehaviour {
 
 
                 // Turns the HTML entities for apostrophe and quote back into plain characters.
-                string information = (string)idic["Information"].ToString().Trim().Replace(entity, "'");
+                string information = idic["Information"].ToString().Trim().Replace(entity, "'");
                 information = information.Replace(quot, "\"");
 
 
-                string topicName = (string)idic["TopicName"].ToString().Trim().Replace(entity, "'");
+                string topicName = idic["TopicName"].ToString().Trim().Replace(entity, "'");
                 topicName = topicName.Replace(quot, "\"");
 
 

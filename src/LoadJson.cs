@@ -158,7 +158,7 @@ public class LoadJson : MonoBehaviour
             {
                 // Every element must be an object carrying all eight keys. A missing key throws,
                 // and entries added before the failure stay in the online list.
-                for (int i = 0; i < (baseItem as ICollection).Count; i++)
+                for (int i = 0; i < baseItem.Count; i++)
                 {
                     IDictionary data = baseItem[i] as IDictionary;
 
@@ -227,7 +227,7 @@ public class LoadJson : MonoBehaviour
             // if json file exist
             if (baseItem != null)
             {
-                for (int i = 0; i < (baseItem as ICollection).Count; i++)
+                for (int i = 0; i < baseItem.Count; i++)
                 {
                     IDictionary data = baseItem[i] as IDictionary;
 
@@ -243,7 +243,7 @@ public class LoadJson : MonoBehaviour
                         {
                             IList marker = data["Markers"] as IList;
 
-                            for (int j = 0; j < (marker as ICollection).Count; j++)
+                            for (int j = 0; j < marker.Count; j++)
                             {
                                 IDictionary markerData = marker[j] as IDictionary;
 
@@ -266,7 +266,7 @@ public class LoadJson : MonoBehaviour
                         {
                             IList unicornSceneList = data["Unicorns"] as IList;
 
-                            for (int j = 0; j < (unicornSceneList as ICollection).Count; j++)
+                            for (int j = 0; j < unicornSceneList.Count; j++)
                             {
                                 IDictionary unicornsAndSceneData = unicornSceneList[j] as IDictionary;
 
@@ -297,7 +297,7 @@ public class LoadJson : MonoBehaviour
                         {
                             IList UIList = data["UI"] as IList;
 
-                            for (int j = 0; j < (UIList as ICollection).Count; j++)
+                            for (int j = 0; j < UIList.Count; j++)
                             {
                                 IDictionary UIJson = UIList[j] as IDictionary;
 
@@ -564,7 +564,7 @@ public class LoadJson : MonoBehaviour
             //if json file exist
             if (baseItem != null)
             {
-                for (int i = 0; i < (baseItem as ICollection).Count; i++)
+                for (int i = 0; i < baseItem.Count; i++)
                 {
                     IDictionary data = baseItem[i] as IDictionary;
 
@@ -655,7 +655,7 @@ public class LoadJson : MonoBehaviour
             //To Parse and store in List Local Marker Parameter
             //To Parse and store in List Local Unicorn And Scene Parameter
             //To Parse and store in List Local UI Parameter and Object Parameter
-            for (int i = 0; baseItem != null && i < (baseItem as ICollection).Count; i++)
+            for (int i = 0; baseItem != null && i < baseItem.Count; i++)
             {
                 IDictionary data = baseItem[i] as IDictionary;
 
@@ -668,7 +668,7 @@ public class LoadJson : MonoBehaviour
                     {
                         IList marker = data["Markers"] as IList;
 
-                        for (int j = 0; j < (marker as ICollection).Count; j++)
+                        for (int j = 0; j < marker.Count; j++)
                         {
                             IDictionary markerData = marker[j] as IDictionary;
 
@@ -691,7 +691,7 @@ public class LoadJson : MonoBehaviour
                     {
                         IList unicornSceneList = data["Unicorns"] as IList;
 
-                        for (int j = 0; j < (unicornSceneList as ICollection).Count; j++)
+                        for (int j = 0; j < unicornSceneList.Count; j++)
                         {
                             IDictionary unicornsAndSceneData = unicornSceneList[j] as IDictionary;
 
@@ -719,7 +719,7 @@ public class LoadJson : MonoBehaviour
                     {
                         IList UIList = data["UI"] as IList;
 
-                        for (int j = 0; j < (UIList as ICollection).Count; j++)
+                        for (int j = 0; j < UIList.Count; j++)
                         {
                             IDictionary UIJson = UIList[j] as IDictionary;
 

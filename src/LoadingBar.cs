@@ -165,7 +165,7 @@ public class LoadingBar : MonoBehaviour
         {
             // For example, with gap 2368 and 4 items each share is 592, so item 2 at half done
             // sits at -1300 + 592 + 296.
-            float presenceForEachItem = (float) gap / (float)GlobalStaticVariable.NumberOfItemToBeDownloadForAppStart;
+            float presenceForEachItem = (float) gap / GlobalStaticVariable.NumberOfItemToBeDownloadForAppStart;
             float newDownLoadProgress = presenceForEachItem * downloadProgressForAppStart;
 
             // A progress of 0 marks a new item, so its 1 can be counted again.
