@@ -138,13 +138,11 @@ public class LoadDataBase : MonoBehaviour {
         float timer = 0;
         // Gives up after about 8 seconds of frame time, measured with Time.deltaTime.
         float timeOut = 8f;
-        bool fail = false;
         while (!www.isDone)
         {
 
             if (timer > timeOut)
             {
-                fail = true;
                 cmsFail = true;
 
                 if (retryCms == null && ignoreNetworkPopup)
@@ -243,7 +241,6 @@ public class LoadDataBase : MonoBehaviour {
 
         float timer = 0;
         float timeOut = 8f;
-        bool fail = false;
 
         finishCmsInfor = false;
         while (!www.isDone)
@@ -251,7 +248,6 @@ public class LoadDataBase : MonoBehaviour {
 
             if (timer > timeOut)
             {
-                fail = true;
                 cmsFail = true;
 
                 if (retryCms == null && ignoreNetworkPopup)

@@ -1289,8 +1289,7 @@ public class LoadJson : MonoBehaviour
 
     Vector3 LoadVector3Data(IDictionary data, string field)
     {
-        Vector3 result;
-        result = new Vector3();
+        Vector3 result = new Vector3();
         // A missing field yields (0, 0, 0). A present field must be a list of at least three
         // numbers, otherwise the indexing or the conversion throws. For example [1, 2.5, 0] gives
         // (1, 2.5, 0).

@@ -153,7 +153,7 @@ public class CoreCustomTrackableEventHandler : UnityEngine.MonoBehaviour, ITrack
                 //  set it to the vumark
                 planObject.transform.parent = vuMarkerBehaviour.transform;
                 //  set the scale
-                planObject.transform.localScale = new Vector3(1f, 1f, 1f);
+                planObject.transform.localScale = Vector3.one;
                 planObject.transform.localEulerAngles = Vector3.zero;
                 planObject.transform.localPosition = Vector3.zero;
                 planObject.name = "Plan";

@@ -178,7 +178,6 @@ public class CCLoadDataManager : MonoBehaviour {
 		for (var i = 0; i < cc_markerData.Count; i++) {
 			var metadata = new CCMarkerMetadata();
 			var full_json = (IDictionary)cc_markerData[i];
-			string qcar_marker_asset_location;
 
 			// Missing keys leave the CCMarkerMetadata defaults in place; two markers with the same
 			// name, or both without a name, make Add throw.
