@@ -81,9 +81,9 @@ public class LoadDataBase : MonoBehaviour {
         }
         else
         {
-            string metadataPathForMarkerJson = WriteReadFile.ReturnTextFile();
+            string noticeJson = WriteReadFile.ReturnTextFile();
 
-            ReadLocalJsonForMarkerAndObject(metadataPathForMarkerJson);
+            ReadNoticeJson(noticeJson);
 
             ReadLocalImage();
             CoreLanguage.SearchForLanguagePack(); 
@@ -92,9 +92,9 @@ public class LoadDataBase : MonoBehaviour {
     }
     public void setupLocalCMS()
     {
-        string metadataPathForMarkerJson = WriteReadFile.ReturnTextFile();
+        string noticeJson = WriteReadFile.ReturnTextFile();
 
-        ReadLocalJsonForMarkerAndObject(metadataPathForMarkerJson);
+        ReadNoticeJson(noticeJson);
 
         ReadLocalImage();
         CoreLanguage.SearchForLanguagePack();
@@ -279,7 +279,7 @@ public class LoadDataBase : MonoBehaviour {
             Debug.Log("===== cms get Successfull For infor====" + www.text);
 
             text = www.text.Trim();
-            this.ReadLocalJsonForMarkerAndObject(text);
+            this.ReadNoticeJson(text);
 
             // Once this is set, WaitForDownloadFinish skips the network on later runs and RetryCms
             // stops.
@@ -397,12 +397,10 @@ public class LoadDataBase : MonoBehaviour {
 
     }
     /// <summary>
-    /// Despite its name, the parameter holds the JSON text itself. It expects an array of objects
-    /// with "Information" and "TopicName".
+    /// Expects the notice JSON text: an array of objects with "Information" and "TopicName".
     /// </summary>
-    void ReadLocalJsonForMarkerAndObject(string metadataPathForMarkerJson)
+    void ReadNoticeJson(string jsonString)
     {
-        string jsonString = metadataPathForMarkerJson;
 
         Debug.Log(jsonString);
         if (!string.IsNullOrEmpty(jsonString))
