@@ -953,11 +953,11 @@ public class LoadJson : MonoBehaviour
     }
 
     //Convert String to Char List
-    public string convertString(string one)
+    public string convertString(string text)
     {
         // Rebuilds the same string character by character, logging each one; the result equals the
         // input. A null input throws.
-        char[] charList = one.ToCharArray();
+        char[] charList = text.ToCharArray();
 
         string converFavInString = string.Empty;
 

@@ -21,8 +21,8 @@ public class SwitchCam2: MonoBehaviour
     void Start()
     {
         // Logs the current camera direction before the forced restart.
-        Vuforia.CameraDevice.CameraDirection testVal = CameraDevice.Instance.GetCameraDirection();
-        Debug.Log("========" + testVal);
+        Vuforia.CameraDevice.CameraDirection direction = CameraDevice.Instance.GetCameraDirection();
+        Debug.Log("========" + direction);
 
         StartCoroutine(this.RestartVuforiaAgain());
     }
@@ -78,9 +78,9 @@ public class SwitchCam2: MonoBehaviour
     void callBack()
     {
         VuforiaARController.Instance.UnregisterVuforiaStartedCallback(callBack);
-        Vuforia.CameraDevice.CameraDirection testVal = CameraDevice.Instance.GetCameraDirection();
+        Vuforia.CameraDevice.CameraDirection direction = CameraDevice.Instance.GetCameraDirection();
 
-        Debug.Log(" Cam Switch " + testVal);
+        Debug.Log(" Cam Switch " + direction);
 
         CameraDevice.Instance.Stop();
         Debug.Log(" Cam Switch Deinit");
@@ -93,7 +93,7 @@ public class SwitchCam2: MonoBehaviour
 
         // A default or back camera switches to the front; any other direction switches to the
         // back.
-        if (testVal == CameraDevice.CameraDirection.CAMERA_BACK || testVal == CameraDevice.CameraDirection.CAMERA_DEFAULT)
+        if (direction == CameraDevice.CameraDirection.CAMERA_BACK || direction == CameraDevice.CameraDirection.CAMERA_DEFAULT)
         {
             Debug.Log(" Cam Switch Front");
 

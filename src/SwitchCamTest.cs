@@ -21,8 +21,8 @@ public class SwitchCamTest : MonoBehaviour
     void Start()
     {
         // Same restart sequence as SwitchCam2, without the step logging.
-        Vuforia.CameraDevice.CameraDirection testVal = CameraDevice.Instance.GetCameraDirection();
-        Debug.Log("========" + testVal);
+        Vuforia.CameraDevice.CameraDirection direction = CameraDevice.Instance.GetCameraDirection();
+        Debug.Log("========" + direction);
 
         StartCoroutine(this.RestartVuforiaAgain());
     }
@@ -72,7 +72,7 @@ public class SwitchCamTest : MonoBehaviour
     void callBack()
     {
         VuforiaARController.Instance.UnregisterVuforiaStartedCallback(callBack);
-        Vuforia.CameraDevice.CameraDirection testVal = CameraDevice.Instance.GetCameraDirection();
+        Vuforia.CameraDevice.CameraDirection direction = CameraDevice.Instance.GetCameraDirection();
 
         CameraDevice.Instance.Stop();
 
@@ -82,7 +82,7 @@ public class SwitchCamTest : MonoBehaviour
 
 
         // Toggles the camera between front and back, treating default as back.
-        if (testVal == CameraDevice.CameraDirection.CAMERA_BACK || testVal == CameraDevice.CameraDirection.CAMERA_DEFAULT)
+        if (direction == CameraDevice.CameraDirection.CAMERA_BACK || direction == CameraDevice.CameraDirection.CAMERA_DEFAULT)
         {
             CameraDevice.Instance.Init(CameraDevice.CameraDirection.CAMERA_FRONT);
         }
