@@ -12,7 +12,7 @@ public class UIButtonClick : MonoBehaviour{
 	#if !UNITY_3_5 && !UNITY_FLASH
 	void OnClick ()
 	{
-		if (current != null | onClick.Count < 1)
+		if (current != null || onClick.Count < 1)
 			return;
 		current = this;
 		
